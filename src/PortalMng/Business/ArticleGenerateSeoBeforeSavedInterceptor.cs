@@ -1,5 +1,3 @@
-using GALREVAN.Framework.Business;
-using GALREVAN.Framework.Business.Interceptors;
 using GALREVAN.NewsMng.Business.Interceptors;
 using GALREVAN.NewsMng.Business.Models;
 using GALREVAN.PortalMng.Business;

@@ -1,7 +1,5 @@
 using Hangfire;
 using Microsoft.Extensions.DependencyInjection;
-using GALREVAN.Framework.Business;
-using GALREVAN.Framework.Business.Interceptors;
 using GALREVAN.Framework.Common;
 using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;

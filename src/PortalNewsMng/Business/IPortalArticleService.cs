@@ -1,15 +1,9 @@
 using Microsoft.Extensions.Configuration;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Entities;
 using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;
 using GALREVAN.NewsMng.Business.Models.ArticleObjectRelations;
-using GALREVAN.NewsMng.Entities.Enums;
-using GALREVAN.Portal.Common;
-using GALREVAN.Portal.Common.Enums;
-using GALREVAN.Portal.Common.Helpers;
-using GALREVAN.PortalMng.Business.Implementations;
 using GALREVAN.PortalNewsMng.Business.Models;
 using GALREVAN.UrlMng.Business;
 using GALREVAN.UrlMng.Entities;

@@ -4,8 +4,6 @@ using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;
 using GALREVAN.NewsMng.Business.Models.ArticleObjectRelations;
 using GALREVAN.NewsMng.Business.Models.Requests;
-using GALREVAN.Portal.Common;
-using GALREVAN.Portal.Common.Enums;
 using GALREVAN.PortalNewsMng.Business.Models;
 using GALREVAN.UrlMng.Business;
 using System;

@@ -1,7 +1,6 @@
 using GALREVAN.Framework.Common;
 using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;
-using GALREVAN.Portal.Common;
 using GALREVAN.PortalNewsMng.Business.Extensions;
 using GALREVAN.PortalNewsMng.Business.Models;
 using System;

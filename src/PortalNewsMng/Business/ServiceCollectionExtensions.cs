@@ -39,7 +39,7 @@ namespace GALREVAN.PortalNewsMng.Business
 
             services.AddScoped<IPortalArticleModelFactory, PortalArticleModelFactory>();
 
-            services.AddScoped<IPortalArticleService, PortalArticleService>();
+            services.AddScoped<IPortalArticleService, PortalArticleServiceV2>();
 
             services.AddScoped<IPortalCategoryService, PortalCategoryService>();
 

@@ -1,10 +1,8 @@
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using Microsoft.Extensions.Configuration;
-using GALREVAN.Framework.Business;
 using GALREVAN.Framework.Cache;
 using GALREVAN.Framework.Common;
-using GALREVAN.Framework.Entities;
 using GALREVAN.FileManagementService.Business;
 using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;

@@ -4,7 +4,6 @@ using GALREVAN.NewsMng.Business;
 using GALREVAN.NewsMng.Business.Models;
 using GALREVAN.NewsMng.Business.Models.ArticleObjectRelations;
 using GALREVAN.NewsMng.Business.Models.Requests;
-using GALREVAN.Portal.Common.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
