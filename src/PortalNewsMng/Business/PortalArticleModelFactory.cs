@@ -63,7 +63,8 @@ namespace GALREVAN.PortalNewsMng.Business
                 PageSize = pagedModels.PageSize,
                 CurrentPage = pagedModels.CurrentPage,
                 TotalPages = pagedModels.TotalPages,
-                TotalRecords = pagedModels.TotalRecords
+                TotalRecords = pagedModels.TotalRecords,
+                NumberOfRecords = pagedModels.NumberOfRecords
             };
 
             res.Content = await ConvertToPortalArticleModels(applicationId, pagedModels.Content, getRelations);
