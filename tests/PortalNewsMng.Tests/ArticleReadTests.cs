@@ -89,7 +89,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J5: the query's filters and paging apply.
+        /// J5: only published articles, with the query's filters and paging.
         /// </summary>
         [Fact]
         public async Task GetArticlesAsync_FiltersAndPages()
@@ -97,6 +97,9 @@ namespace PortalNewsMng.Tests
             _portal.Article("Hà Nội 1", 1, _child);
             _portal.Article("Huế", 2, _child);
             _portal.Article("Hà Nội 2", 3, _parent);
+            var draft = _portal.Article("Hà Nội nháp", 4, _child);
+            draft.IsPublish = false;
+            _portal.News.SaveArticle(draft);
 
             var page2 = await Articles.GetArticlesAsync(_portal.ApplicationId,
                 new PublishedArticleQueryModel { FullTextSearch = "Hà Nội", PageSize = 1, CurrentPage = 2 });

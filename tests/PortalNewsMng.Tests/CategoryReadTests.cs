@@ -8,8 +8,8 @@ namespace PortalNewsMng.Tests
     public class CategoryReadTests
     {
         /// <summary>
-        /// J10 to J13: by id and code, published pages newest first, sub-categories in ascending
-        /// order, and an article's categories once each.
+        /// J10 to J13: by id and code, published pages newest first with the flag unset,
+        /// sub-categories in ascending order, and an article's categories once each.
         /// </summary>
         [Fact]
         public async Task PortalCategoryService_ReadsCategories()
@@ -28,7 +28,7 @@ namespace PortalNewsMng.Tests
 
             Assert.Equal("thoi-su", (await categories.FindCategoryAsync(app, first.Id)).Code);
             Assert.Equal(first.Id, (await categories.FindCategoryByCodeAsync(app, "thoi-su")).Id);
-            var page = await categories.GetPublishedCategoriesAsync(app, new CategoryQueryModel { IsPublish = true, PageSize = 2, CurrentPage = 1 });
+            var page = await categories.GetPublishedCategoriesAsync(app, new CategoryQueryModel { PageSize = 2, CurrentPage = 1 });
             Assert.Equal((3, 2), (page.TotalRecords, page.TotalPages));
             Assert.Equal(new[] { "the-thao", "thoi-su" }, page.Content.Select(x => x.Code));
             Assert.Equal(new[] { "thoi-su", "the-thao" }, (await categories.GetSubCategoryAsync(app, parent.Id)).Select(x => x.Code));

@@ -214,10 +214,10 @@ public class PortalArticleService : IPortalArticleService
     public virtual async Task<IEnumerable<PortalArticleModel>> GetArticlesAsync(Guid applicationId,
         PublishedArticleQueryModel queryModel)
     {
-        // Unlike the paged variant, this query does not set IsPublish and ignores relation-based
-        // category filtering.
+        // Unlike the paged variant, this query ignores relation-based category filtering.
         var articleQueryModel = new ArticleQueryModel
         {
+            IsPublish = true,
             PageSize = queryModel.PageSize,
             CurrentPage = queryModel.CurrentPage,
             CategoryCodes = queryModel.CategoryCodes,

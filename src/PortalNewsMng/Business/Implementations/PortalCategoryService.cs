@@ -59,8 +59,8 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
             CategoryQueryModel queryModel)
         {
             // The caller's filters are copied into a fresh query, so the caller's object is not
-            // changed. Sort defaults to newest created first, and the search engine is always
-            // used.
+            // changed. Sort defaults to newest created first, an unset publish flag reads only
+            // published categories, and the search engine is always used.
             var categoryQuery = new CategoryQueryModel()
             {
                 PageSize = queryModel.PageSize,
@@ -73,7 +73,7 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
                 Title = queryModel.Title,
                 Sort = !string.IsNullOrEmpty(queryModel.Sort) ? queryModel.Sort : "-CreatedOnDate",
                 MetaDataQueries = queryModel.MetaDataQueries,
-                IsPublish = queryModel.IsPublish,
+                IsPublish = queryModel.IsPublish ?? true,
                 PublishDateFrom = queryModel.PublishDateFrom,
                 PublishDateTo = queryModel.PublishDateTo,
                 CreateDateFrom = queryModel.CreateDateFrom,
