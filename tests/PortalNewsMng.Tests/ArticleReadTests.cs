@@ -26,7 +26,7 @@ namespace PortalNewsMng.Tests
         private static string Tag(Guid id) => $"<module-id hidden=\"\" data-moduleid=\"{id}\"></module-id>";
 
         /// <summary>
-        /// J2: widget modules from the content's tags, the display model, and its relations.
+        /// Widget modules from the content's tags, the display model, and its relations.
         /// </summary>
         [Fact]
         public async Task FindPortalArticleAsync_GivesModulesDisplayModelAndRelations()
@@ -68,7 +68,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J3, J4: only published articles count, an article in two categories once, and
+        /// Only published articles count, an article in two categories once, and
         /// categories without relations give 0.
         /// </summary>
         [Fact]
@@ -89,7 +89,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J5: only published articles, with the query's filters and paging.
+        /// Only published articles, with the query's filters and paging.
         /// </summary>
         [Fact]
         public async Task GetArticlesAsync_FiltersAndPages()
@@ -111,7 +111,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J6: a hight-light code pages by its relations and keeps their order and totals; a
+        /// A hight-light code pages by its relations and keeps their order and totals; a
         /// special code without relations gives an empty page; another code filters the articles.
         /// </summary>
         [Fact]
@@ -145,7 +145,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J7: the top list is cached only when HtmlCacheSettings:Enabled is true; a custom sort
+        /// The top list is cached only when HtmlCacheSettings:Enabled is true; a custom sort
         /// falls back to newest first; the cache key is lower-cased.
         /// </summary>
         [Theory]
@@ -167,7 +167,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J8, J9: articles of category codes come in relation order with their relations loaded;
+        /// Articles of category codes come in relation order with their relations loaded;
         /// relation rows are counted by code and relation type.
         /// </summary>
         [Fact]

@@ -8,7 +8,7 @@ namespace PortalNewsMng.Tests
     public class CategoryReadTests
     {
         /// <summary>
-        /// J10 to J13: by id and code, published pages newest first with the flag unset,
+        /// Categories by id and code, published pages newest first with the flag unset,
         /// sub-categories in ascending order, and an article's categories once each.
         /// </summary>
         [Fact]

@@ -11,7 +11,7 @@ namespace PortalNewsMng.Tests
     public class ModelFactoryTests
     {
         /// <summary>
-        /// J14: each listed content type has its icon class, and any other type the file icon.
+        /// Each listed content type has its icon class, and any other type the file icon.
         /// </summary>
         [Theory]
         [InlineData(ArticleContentType.Text, "fa-solid fa-newspaper")]
@@ -26,7 +26,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J14: a page keeps its numbers and converts its content; an article whose main category
+        /// A page keeps its numbers and converts its content; an article whose main category
         /// is inactive gets no main category and empty breadcrumbs.
         /// </summary>
         [Fact]

@@ -9,7 +9,7 @@ namespace PortalNewsMng.Tests
     public class RegistrationTests
     {
         /// <summary>
-        /// J1: with scope validation on, every service, factory and interceptor resolves.
+        /// With scope validation on, every service, factory and interceptor resolves.
         /// </summary>
         [Fact]
         public void RegisterPortalNewsMngComponents_ResolvesServicesAndInterceptors()

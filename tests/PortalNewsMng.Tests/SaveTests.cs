@@ -6,7 +6,7 @@ namespace PortalNewsMng.Tests
     public class SaveTests
     {
         /// <summary>
-        /// J15: before an article is saved, its main category comes from its category relation
+        /// Before an article is saved, its main category comes from its category relation
         /// and its SEO address from its title.
         /// </summary>
         [Fact]
@@ -28,7 +28,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J16, J18: before a category is saved its SEO address comes from its name; after, that
+        /// Before a category is saved its SEO address comes from its name; after, that
         /// address is recorded under news-category before the save returns.
         /// </summary>
         [Fact]
@@ -44,7 +44,7 @@ namespace PortalNewsMng.Tests
         }
 
         /// <summary>
-        /// J17: after an article is saved, a Hangfire job records its address under news-article.
+        /// After an article is saved, a Hangfire job records its address under news-article.
         /// </summary>
         [Fact]
         public async Task SaveArticle_RecordsAddressThroughHangfireJob()
