@@ -36,7 +36,7 @@ namespace GALREVAN.PortalNewsMng.Business
 
         Task<Pagination<PortalArticleModel>> ConvertToPortalArticlePageModels(
             Guid applicationId,
-                   Pagination<ArticleResponseModel> baseArticleModels);
+                   Pagination<ArticleResponseModel> pagedModels);
 
         /// <summary>
         /// Used by the paged listing after its own re-sort, so the order of the content it receives

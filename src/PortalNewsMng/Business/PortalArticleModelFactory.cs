@@ -137,7 +137,7 @@ namespace GALREVAN.PortalNewsMng.Business
                 var events = baseArticleModel.GetRelatedEvents();
                 res.Events = ConvertToPortalArticleEventModel(events);
                 var categories = baseArticleModel.GetRelatedCategories();
-                res.Categories = ConvertToPortalArticleCAtegoriesModel(categories);
+                res.Categories = ConvertToPortalArticleCategoriesModel(categories);
             }
 
             return res;
@@ -158,9 +158,9 @@ namespace GALREVAN.PortalNewsMng.Business
                 Name = x.RelatedObj2.ObjectName
             }).ToList();
         }
-        List<PortalArticleCategoriesl> ConvertToPortalArticleCAtegoriesModel(IEnumerable<ArticleObjectRelation> relations)
+        List<PortalArticleCategoryModel> ConvertToPortalArticleCategoriesModel(IEnumerable<ArticleObjectRelation> relations)
         {
-            return relations.Where(x => x.RelatedObj2 != null).Select(x => new PortalArticleCategoriesl
+            return relations.Where(x => x.RelatedObj2 != null).Select(x => new PortalArticleCategoryModel
             {
                 Id = x.RelatedObj2.ObjectId,
                 Url = x.RelatedObj2.ObjectContent,

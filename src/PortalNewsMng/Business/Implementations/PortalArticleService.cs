@@ -28,8 +28,8 @@ public class PortalArticleService : IPortalArticleService
 
     public int TmpTotalPages { get; set; }
     public int TmpTotalRecords { get; set; }
-    public int TmCurentPage { get; set; }
-    public int TmNumbersOfRecord { get; set; }
+    public int TmpCurrentPage { get; set; }
+    public int TmpNumberOfRecords { get; set; }
 
     public PortalArticleService(IArticleCategoryRelationService articleCategoryRelationService,
         INodeService nodeService, IArticleModelFactory articleModelFactory,
@@ -185,16 +185,16 @@ public class PortalArticleService : IPortalArticleService
         articleCategoryRelationQueryModel.ObjectIds = categoryIds;
         articleCategoryRelationQueryModel.IsPublish = true;
 
-        var articleCategoryRelationed = (await _articleCategoryRelationService
+        var articleCategoryRelations = (await _articleCategoryRelationService
             .ListAllAsync(applicationId, articleCategoryRelationQueryModel)).ToList();
-        if (!articleCategoryRelationed.Any())
+        if (!articleCategoryRelations.Any())
         {
             // Returns zero early; a count with an empty id list might match every published
             // article.
             return 0;
         }
 
-        var articleIds = articleCategoryRelationed.Select(x=>x.ArticleId).Distinct();
+        var articleIds = articleCategoryRelations.Select(x=>x.ArticleId).Distinct();
         var newQueryModel = new ArticleQueryModel
         {
             IsPublish = true,
@@ -247,10 +247,10 @@ public class PortalArticleService : IPortalArticleService
     /// <summary>
     /// Counts relation rows, not distinct articles, and does not filter on publish state.
     /// </summary>
-    public virtual async Task<int> GetCountArticleByCategoryCode(Guid appltication, string categoryCode,
+    public virtual async Task<int> GetCountArticleByCategoryCode(Guid applicationId, string categoryCode,
         string relationType)
     {
-        return await _articleCategoryRelationService.GetCountAsync(appltication,
+        return await _articleCategoryRelationService.GetCountAsync(applicationId,
             new ArticleObjectRelationQueryModel
             {
                 ObjectCodes = new List<string>() { categoryCode },
@@ -298,8 +298,8 @@ public class PortalArticleService : IPortalArticleService
                 await _articleCategoryRelationService.GetAllAsync(applicationId, articleCategoryRelationQueryModel);
             // These counts are kept in instance properties until after the second query, so
             // concurrent calls on a shared instance can overwrite each other's values.
-            TmCurentPage = articleCategoryRelationPagination.CurrentPage;
-            TmNumbersOfRecord = articleCategoryRelationPagination.NumberOfRecords;
+            TmpCurrentPage = articleCategoryRelationPagination.CurrentPage;
+            TmpNumberOfRecords = articleCategoryRelationPagination.NumberOfRecords;
             TmpTotalPages = articleCategoryRelationPagination.TotalPages;
             TmpTotalRecords = articleCategoryRelationPagination.TotalRecords;
             
@@ -340,8 +340,8 @@ public class PortalArticleService : IPortalArticleService
         if (queryModel.CategoryCodes != null && queryModel.CategoryCodes.Any())
         {
             articlePagination.TotalPages = TmpTotalPages;
-            articlePagination.CurrentPage = TmCurentPage;
-            articlePagination.NumberOfRecords = TmNumbersOfRecord;
+            articlePagination.CurrentPage = TmpCurrentPage;
+            articlePagination.NumberOfRecords = TmpNumberOfRecords;
             articlePagination.TotalRecords = TmpTotalRecords;
         }
 

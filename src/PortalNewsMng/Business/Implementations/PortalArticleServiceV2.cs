@@ -128,8 +128,8 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
                     var articleCategories = await _articleCategoryRelationService.GetAllAsync(applicationId, relationQuery);
                     // The relation page's totals are kept, because the article query below loads
                     // only this page's ids and would report its own totals.
-                    TmCurentPage = articleCategories.CurrentPage;
-                    TmNumbersOfRecord = articleCategories.NumberOfRecords;
+                    TmpCurrentPage = articleCategories.CurrentPage;
+                    TmpNumberOfRecords = articleCategories.NumberOfRecords;
                     TmpTotalPages = articleCategories.TotalPages;
                     TmpTotalRecords = articleCategories.TotalRecords;
                     if (articleCategories.Content.Any())
@@ -190,8 +190,8 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
                     // sorted by each article's position in articleIds. An article not found there
                     // gets index -1 and sorts first.
                     paginationArticleModels.TotalPages = TmpTotalPages;
-                    paginationArticleModels.CurrentPage = TmCurentPage;
-                    paginationArticleModels.NumberOfRecords = TmNumbersOfRecord;
+                    paginationArticleModels.CurrentPage = TmpCurrentPage;
+                    paginationArticleModels.NumberOfRecords = TmpNumberOfRecords;
                     paginationArticleModels.TotalRecords = TmpTotalRecords;
                     // Sắp xếp lại danh sách theo thứ tự của articleIds
                     paginationArticleModels.Content = paginationArticleModels.Content

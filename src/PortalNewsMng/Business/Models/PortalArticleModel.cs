@@ -25,13 +25,13 @@ namespace GALREVAN.PortalNewsMng.Business.Models
         public List<PortalArticleMediaFileModel> MediaFiles { get; set; }
         public List<RelatedArticleLinkModel> RelatedArticles { get; set; }
         public List<PortalArticleEventModel> Events  { get; set; }
-        public List<PortalArticleCategoriesl> Categories  { get; set; } 
+        public List<PortalArticleCategoryModel> Categories  { get; set; } 
 
     }
     public class RelatedArticleLinkModel:PortalLinkBaseModel { }
     public class PortalArticleVideoLinkModel:PortalLinkBaseModel { }
     public class PortalArticleMediaFileModel : PortalLinkBaseModel {}
-    public class PortalArticleCategoriesl : PortalLinkBaseModel {}
+    public class PortalArticleCategoryModel : PortalLinkBaseModel {}
     public class PortalArticleMainCategoryLinkModel:PortalLinkBaseModel
     {
      
