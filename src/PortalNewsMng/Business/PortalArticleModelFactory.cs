@@ -99,12 +99,12 @@ namespace GALREVAN.PortalNewsMng.Business
                 {
                     var catLinkModel = ConvertCategoryToCategoryLinkModel(category);
                     res.MainCategory = catLinkModel;
-                    var breadcrumb1 = catLinkModel.AutoMap<PortalArticleMainCategoryLinkModel, PortalCategoryBreadcrumbModel>();
+                    var mainCategoryBreadcrumb = catLinkModel.AutoMap<PortalArticleMainCategoryLinkModel, PortalCategoryBreadcrumbModel>();
                     // The main category gets 100000 plus its own order, while the parent keeps the
                     // default 0. Sorting descending therefore puts the main category first. For
                     // example, category order 5 gives 100005, which comes before the parent at 0.
-                    breadcrumb1.Order = (100000 + category.Order).GetValueOrDefault();
-                    breadcrumbs.Add(breadcrumb1);
+                    mainCategoryBreadcrumb.Order = (100000 + category.Order).GetValueOrDefault();
+                    breadcrumbs.Add(mainCategoryBreadcrumb);
                     // Only one parent level is added. An inactive or missing parent is left out,
                     // but the main category breadcrumb stays.
                     if (category.ParentId != null)
@@ -112,8 +112,8 @@ namespace GALREVAN.PortalNewsMng.Business
                         var parentCategory = await _categoryService.FindAsync(applicationId, category.ParentId.Value);
                         if (parentCategory != null && parentCategory.IsActive)
                         {
-                            var breadcrumb2 = ConvertCategoryToCategoryLinkModel(parentCategory).AutoMap<PortalArticleMainCategoryLinkModel, PortalCategoryBreadcrumbModel>();
-                            breadcrumbs.Add(breadcrumb2);
+                            var parentCategoryBreadcrumb = ConvertCategoryToCategoryLinkModel(parentCategory).AutoMap<PortalArticleMainCategoryLinkModel, PortalCategoryBreadcrumbModel>();
+                            breadcrumbs.Add(parentCategoryBreadcrumb);
                         }
                     }
 

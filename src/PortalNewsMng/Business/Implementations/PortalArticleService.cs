@@ -88,10 +88,9 @@ public class PortalArticleService : IPortalArticleService
             {
                 foreach (Match item in htmlModule)
                 {
-                    var g = item.Groups[1].Value;
                     // The pattern allows any mix of hex digits and dashes, so a badly formed id
                     // makes the Guid constructor throw and fails the whole call.
-                    listModule.Add(new Guid(g));
+                    listModule.Add(new Guid(item.Groups[1].Value));
                 }
             }
 

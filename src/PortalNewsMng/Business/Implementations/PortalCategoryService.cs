@@ -35,18 +35,14 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
             Guid applicationId,
             Guid categoryId)
         {
-            var category = await _categoryService.FindAsync(applicationId, categoryId);
-
-            return category;
+            return await _categoryService.FindAsync(applicationId, categoryId);
         }
 
         public virtual async Task<CategoryResponseModel> FindCategoryByCodeAsync(
             Guid applicationId,
             string categoryCode)
         {
-            var category = await _categoryService.FindByCodeAsync(applicationId, categoryCode);
-
-            return category;
+            return await _categoryService.FindByCodeAsync(applicationId, categoryCode);
         }
 
         /// <summary>
@@ -84,9 +80,7 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
                 UseSearchEngine = true,
             };
 
-            var categories = await _categoryService.GetAllAsync(applicationId, categoryQuery);
-
-            return categories;
+            return await _categoryService.GetAllAsync(applicationId, categoryQuery);
         }
 
 
