@@ -179,8 +179,6 @@ namespace GALREVAN.PortalNewsMng.Business.Implementations
                 if (queryModel.CategoryCodes.Any(x =>
                   x.Contains("hight-light")
                   || x.Contains("most-read")
-                    || x.Contains("hight-light")
-                   || x.Contains("most-read")
                     || x.Contains("dong-chi-tran-binh-an")
                     || x.Contains("dong-chi-le-hoang-son")
                   || x.Contains("dong-chi-vo-thanh-long")
